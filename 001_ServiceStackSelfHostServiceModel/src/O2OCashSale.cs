@@ -44,6 +44,17 @@ namespace ServiceStack_SelfHost.ServiceModel
         public string DocumentNo { get; set; }
     }
 
+    /// <summary>
+    /// Create a SolvaDex O2O cash sale: the order body, its delivery details and its Lalamove default values.
+    /// </summary>
+    [Tag("O2O Module")]
+    public class CreateCashSaleMRequest : IReturn<ROCreateCashSaleMResponse>
+    {
+        public CreateCashSaleMRequestBody createCashSaleMRequestBody { get; set; }
+        public O2ODeliveryInfo o2oDeliveryInfo { get; set; }
+        public LalamoveDefaultValues lalamoveDefaultValue { get; set; }
+    }
+
     public class GetSolvaDexOrderStatus
     {
         public string DocumentNo { get; set; }

@@ -160,8 +160,8 @@ namespace ServiceStack_SelfHost.ServiceInterface
 
         void CreateLalamoveDefaultRecords(string documentNo, LalamoveDefaultValues lalamoveDefault)
         {
-            // A missing object or NULLVALUES vehicle type means no delivery defaults are stored.
-            if (lalamoveDefault == null || lalamoveDefault.FleetVehicleType == FleetVehicleTypes.NULLVALUES) { return; }
+            // A missing object or NONE vehicle type means no delivery defaults are stored.
+            if (lalamoveDefault == null || lalamoveDefault.FleetVehicleType == FleetVehicleTypes.NONE) { return; }
 
             //savel all serviceType for subsequent lalamove order generation
             AcLalamoveCreateDeliveryOrderWithDefaultValueRepo repo = new AcLalamoveCreateDeliveryOrderWithDefaultValueRepo(Db);

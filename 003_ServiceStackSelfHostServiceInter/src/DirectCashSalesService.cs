@@ -17,7 +17,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
     /// FNB Order service.
     /// </summary>
     [Authenticate]
-    public class DirectCashSalesService : Service
+    public partial class DirectCashSalesService : Service
     {
         readonly ILog log = LogManager.LogFactory.GetLogger("DirectCashSalesService");
         private const string CREATE_BY = "E-MENU";

@@ -723,7 +723,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
                     var solvaDexNotificationHelper = new SolvaDexNotificationHelper(
                         sysSetting.SolvaDexOrderSoundNotificationFilePath
                     );
-                    solvaDexNotificationHelper.PlayNotificationSound(isRepeat: false);
+                    solvaDexNotificationHelper.PlayNotificationSound(IsSyncPlay: false);
 
                     var command = Db.CreateCommand();
                     command.CommandText = "UPDATE AcMagentoOrderM SET SoundNotifyIsSuccess = 'Y', SoundNotifyDate = GETDATE(), SoundNotifyLog = ''  WHERE MG_Increment_ID = @MG_Increment_ID";

@@ -99,10 +99,6 @@ namespace ServiceStack_SelfHost.ServiceModel.APIServiceModel
         [ApiMember(Description = "Indicate the order is completed or not.", DataType = "boolean", IsRequired = true)]
         public bool IsPaid { get; set; }
 
-        /// <summary>
-        /// The ApiMember text here describes RoundCent, but both attributes apply to Status.
-        /// </summary>
-        [ApiMember(Description = "The round cent of a bill. The amount added or take away for the bill to be end with 0/5 cent.", DataType = "float", IsRequired = true)]
         [ApiMember(DataType = "NVARCHAR(100)")]
         public string Status { get; set; }
 
@@ -110,10 +106,14 @@ namespace ServiceStack_SelfHost.ServiceModel.APIServiceModel
         /// Per the attribute above, this is the amount added or removed so the bill ends in 0 or 5
         /// cents, e.g. 10.03 rounds to 10.05 with 0.02.
         /// </summary>
+        [ApiMember(Description = "The round cent of a bill. The amount added or take away for the bill to be end with 0/5 cent.", DataType = "float", IsRequired = true)]
         public float RoundCent { get; set; }
 
         [ApiMember]
         public float ServiceChargeAmount { get; set; }
+
+        [ApiMember]
+        public float Discount { get; set; }
 
         [ApiMember]
         public bool DoNotPrint { get; set; }

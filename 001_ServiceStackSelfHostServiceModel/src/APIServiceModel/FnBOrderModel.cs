@@ -15,7 +15,7 @@ namespace ServiceStack_SelfHost.ServiceModel.APIServiceModel
         /// </summary>
         const string FNBOrder_API_DESCRIPTION = "This API is use to CREATE/UPDATE orders for FNB orders. All subsequent request in 'OrderDetail' shall treat as adding product into order.";
         FNBOrderMaster OrderMaster { get; set; }
-        FNBOrderDetail[] OrderDetail { get; set; }
+        DirectOrderDetailItem[] OrderDetail { get; set; }
 
     }
 

@@ -13,5 +13,6 @@ namespace ServiceStack_SelfHost.ServiceModel.Enum
         COMPLETE,
         UNDELIVERED,
         CANCELLED,
+        PENDING,
     }
 }

@@ -28,18 +28,18 @@ namespace ServiceStack_SelfHost.ServiceModel.GrabFoodModel
         DateTime completeTime { get; set; }
         DateTime scheduledTime { get; set; }
         POSGrabSubmitOrderPOSReceiveRequest.Currency currency { get; set; }
-        ServiceStack_SelfHost.ServiceModel.POSGrabSubmitOrderPOSReceiveRequest.Featureflags featureFlags { get; set; }
+        POSGrabSubmitOrderPOSReceiveRequest.Featureflags featureFlags { get; set; }
         /// <summary>
         /// Items are exposed through IGrabFoodOrderItem, so each one also carries its local stock
         /// link.
         /// </summary>
         IGrabFoodOrderItem[] items { get; set; }
-        ServiceStack_SelfHost.ServiceModel.POSGrabSubmitOrderPOSReceiveRequest.Campaign[] campaigns { get; set; }
-        ServiceStack_SelfHost.ServiceModel.POSGrabSubmitOrderPOSReceiveRequest.Price price { get; set; }
-        ServiceStack_SelfHost.ServiceModel.POSGrabSubmitOrderPOSReceiveRequest.Dinein dineIn { get; set; }
-        ServiceStack_SelfHost.ServiceModel.POSGrabSubmitOrderPOSReceiveRequest.Receiver receiver { get; set; }
+        POSGrabSubmitOrderPOSReceiveRequest.Campaign[] campaigns { get; set; }
+        POSGrabSubmitOrderPOSReceiveRequest.Price price { get; set; }
+        POSGrabSubmitOrderPOSReceiveRequest.Dinein dineIn { get; set; }
+        POSGrabSubmitOrderPOSReceiveRequest.Receiver receiver { get; set; }
 
-        ServiceStack_SelfHost.ServiceModel.POSGrabSubmitOrderPOSReceiveRequest.OrderReadyEstimation
+        POSGrabSubmitOrderPOSReceiveRequest.OrderReadyEstimation
             orderReadyEstimation { get; set; }
 
         string membershipID { get; set; }

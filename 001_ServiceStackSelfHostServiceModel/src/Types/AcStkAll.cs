@@ -22,5 +22,7 @@ namespace ServiceStack_SelfHost.ServiceModel.Types
         public string AcGstTaxCodeSupply { get; set; }
 
         public string AcTaxIDSupplySST { get; set; }
+
+        public string IsEnableServiceCharge { get; set; }
     }
 }

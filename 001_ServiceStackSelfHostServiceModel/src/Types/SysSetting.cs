@@ -22,6 +22,14 @@ namespace ServiceStack_SelfHost.ServiceModel.Types
 
         public string SolvaDexOrderSoundNotificationFilePath { get; set; }
 
+        public string GrabFoodOrderIsEnableSoundNotification { get; set; }
+
+        public string GrabFoodOrderSoundNotificationFilePath { get; set; }
+
+        public string GrabMartOrderIsEnableSoundNotification { get; set; }
+
+        public string GrabMartOrderSoundNotificationFilePath { get; set; }
+
         public string WebApiTerminal { get; set; }
 
         public string WebApiPOSFolderPath { get; set; }

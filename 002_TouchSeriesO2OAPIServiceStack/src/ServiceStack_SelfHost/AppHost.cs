@@ -251,7 +251,7 @@ namespace ServiceStack_SelfHost
         {
             try
             {
-                Container.Register<ISmartLicenseManager>(new SmartLicenseManager());
+                Container.Register<ServiceModel.POCO.ISmartLicenseManager>(new SmartLicenseManager());
             }
             catch (Exception ex)
             {

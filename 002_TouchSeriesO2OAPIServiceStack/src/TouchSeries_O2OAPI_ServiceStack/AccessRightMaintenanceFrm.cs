@@ -37,7 +37,7 @@ namespace TouchSeries_O2OAPI_ServiceStack
             InitializeComponent();
 
             AccessRightHelper AR = new AccessRightHelper();
-            AR.SetDefaultValues_ForAccessRight(userId, isCreateDummyAccessRightData: false);
+            AR.SetDefaultValues_ForAccessRight(userId, isAllowed: false);
 
 
             SetPrivateFields(userId);

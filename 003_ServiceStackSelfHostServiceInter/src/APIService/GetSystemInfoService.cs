@@ -4,7 +4,6 @@ using ServiceStack.Text;
 using ServiceStack.OrmLite;
 using ServiceStack_SelfHost.ServiceModel.APIServiceModel;
 using ServiceStack_SelfHost.ServiceModel.Types;
-using ServiceStack_SelfHost.ServiceInterface.DataKeeper;
 using ServiceStack_SelfHost.ServiceInterface.Repository;
 using ServiceStack_SelfHost.ServiceInterface.Helper;
 

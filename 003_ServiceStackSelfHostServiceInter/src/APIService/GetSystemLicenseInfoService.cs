@@ -4,11 +4,9 @@ using ServiceStack.Text;
 using ServiceStack.OrmLite;
 using ServiceStack_SelfHost.ServiceModel.APIServiceModel;
 using ServiceStack_SelfHost.ServiceModel.Types;
-using ServiceStack_SelfHost.ServiceInterface.DataKeeper;
 using ServiceStack_SelfHost.ServiceInterface.Repository;
 using ServiceStack_SelfHost.ServiceInterface.Helper;
 using ServiceStack_SelfHost.ServiceModel.POCO;
-using ServiceStack_SelfHost.ServiceStack;
 
 namespace ServiceStack_SelfHost.ServiceInterface.APIService
 {

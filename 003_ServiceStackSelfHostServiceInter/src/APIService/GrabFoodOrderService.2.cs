@@ -8,7 +8,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.APIService
     /// Receives orders pushed by GrabFood; only authentication is required, no module permission.
     /// </summary>
     [Authenticate]
-    public class GrabFoodOrderService : Service
+    public partial class GrabFoodOrderService : Service
     {
         /// <summary>
         /// Doc:

@@ -2,8 +2,6 @@ using System;
 using ServiceStack;
 using ServiceStack_SelfHost.ServiceModel.APIServiceModel;
 using ServiceStack_SelfHost.ServiceInterface.Repository;
-using ServiceStack_SelfHost.ServiceInterface.Constants;
-using ServiceStack_SelfHost.ServiceInterface.DataKeeper;
 using ServiceStack_SelfHost.ServiceInterface.Helper;
 using ServiceStack_SelfHost.ServiceModel;
 
@@ -15,35 +13,8 @@ using System.IO;
 
 namespace ServiceStack_SelfHost.ServiceInterface.APIService
 {
-    [Authenticate]
-    public class GrabFoodOrderService : Service
+    public partial class GrabFoodOrderService : Service
     {
-        public GrabFoodRepo.SaveOrderResponse Post(POSGrabSubmitOrderPOSReceiveRequest request)
-        {
-            return SaveGrabFoodOrderIntoDatabase(request);
-        }
-
-        private GrabFoodRepo.SaveOrderResponse SaveGrabFoodOrderIntoDatabase(POSGrabSubmitOrderPOSReceiveRequest request)
-        {
-            try
-            {
-                var grabFoodRepo = new GrabFoodRepo(Db);
-                grabFoodRepo.SaveGrabOrder(request);
-
-                NotifyPOSForNewGrabFoodOrder(request.Order.AcGrabFoodOrderMId);
-
-                PlayGrabFoodNotificationSound(request.Order.AcGrabFoodOrderMId);
-
-                return new GrabFoodRepo.SaveOrderResponse(true, "Order saved successfully.");
-            }
-            catch(Exception ex)
-            {
-                Response.StatusCode = 500;
-                Response.StatusDescription = "Internal Server Error";
-                return new GrabFoodRepo.SaveOrderResponse(false, $"Failed to save GrabFood order. Error: {ex.Message}");
-            }
-        }
-
         /// <summary>
         /// Notify POS by writing to the notification trigger file, if it exists, so the POS
         /// can process the grab order immediately instead of waiting until the schedule interval time

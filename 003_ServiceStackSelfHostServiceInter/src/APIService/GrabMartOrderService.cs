@@ -2,8 +2,6 @@ using System;
 using ServiceStack;
 using ServiceStack_SelfHost.ServiceModel.APIServiceModel;
 using ServiceStack_SelfHost.ServiceInterface.Repository;
-using ServiceStack_SelfHost.ServiceInterface.Constants;
-using ServiceStack_SelfHost.ServiceInterface.DataKeeper;
 using ServiceStack_SelfHost.ServiceInterface.Helper;
 using ServiceStack_SelfHost.ServiceModel;
 

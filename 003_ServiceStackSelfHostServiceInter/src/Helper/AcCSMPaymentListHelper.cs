@@ -17,7 +17,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
     /// Collects payment lines for one document. Each Insert method appends to AcCSMPaymentList and
     /// returns that same collection, so callers see every line added so far, not only the new ones.
     /// </summary>
-    public class AcCSMPaymentListHelper
+    public partial class AcCSMPaymentListHelper
     {
         /// <summary>
         /// The constructor reassigns this list. ResetList clears it in place, so references already

@@ -59,15 +59,15 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
 
             // Only AllItem and NewItem print. Any other value falls through the switch and prints
             // nothing.
-            if (holdPrintConfiguration == SysSettingHoldPrintEnum.None)
+            if (holdPrintConfiguration == SysSettingHoldPrintEnum.DontPrint)
                 return;
 
             switch (holdPrintConfiguration)
             {
-                case SysSettingHoldPrintEnum.AllItem:
+                case SysSettingHoldPrintEnum.PrintHoldSaleAllItem:
                     _pOSPrinterLibrary.PrintHoldSale_AllItem(documentNo);
                     break;
-                case SysSettingHoldPrintEnum.NewItem:
+                case SysSettingHoldPrintEnum.PrintHoldSaleNewItem:
                     _pOSPrinterLibrary.PrintHoldSale_NewItem(documentNo);
                     break;          
             }

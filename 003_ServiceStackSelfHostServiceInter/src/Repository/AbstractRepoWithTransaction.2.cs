@@ -6,15 +6,8 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
     /// Base for repositories that share one connection and at most one open transaction held in
     /// _transaction.
     /// </summary>
-    public abstract class AbstractRepoWithTransaction
+    public abstract partial class AbstractRepoWithTransaction
     {
-        protected IDbConnection _DbContext;
-        protected IDbTransaction _transaction;
-        public AbstractRepoWithTransaction(IDbConnection db)
-        {
-            _DbContext = db;
-        }
-
         /// <summary>
         /// This will commit the current transaction.
         /// </summary>
@@ -29,22 +22,5 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
             }
             _transaction = null;
         }
-
-        /// <summary>
-        /// This will rollback the current transaction.
-        /// </summary>
-        public void RollbackTransaction()
-        {
-            // Same rule as commit: disposal and clearing mean a transaction is ended once, never
-            // reused.
-            if (_transaction != null)
-            {
-                _transaction.Rollback();
-                _transaction.Dispose();
-            }
-
-            _transaction = null;
-        }
-
     }
 }

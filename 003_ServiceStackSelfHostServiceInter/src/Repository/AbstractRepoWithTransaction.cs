@@ -9,7 +9,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
     /// <summary>
     /// Base for repositories that share one connection and hold at most one transaction at a time.
     /// </summary>
-    public abstract class AbstractRepoWithTransaction
+    public abstract partial class AbstractRepoWithTransaction
     {
         protected System.Data.IDbConnection
             _DbContext;
@@ -28,15 +28,6 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
             // cast.
             _transaction = ((OrmLiteConnection)_DbContext).OpenTransaction().ToDbTransaction();
             return _transaction;
-        }
-        public void CommitTransaction()
-        {
-            if (_transaction != null)
-            {
-                _transaction.Commit();
-            }
-            _transaction.Dispose();
-            _transaction = null;
         }
         /// <summary>
         /// With no transaction open, this only clears the field.

@@ -6,7 +6,6 @@ using ServiceStack_SelfHost.ServiceModel;
 using ServiceStack_SelfHost.ServiceModel.Helper;
 using System.Linq;
 using System.Runtime.Remoting.Contexts;
-using ServiceStack_SelfHost.ServiceModel.Helper.Exception;
 using ServiceStack.OrmLite.Dapper;
 
 namespace ServiceStack_SelfHost.ServiceInterface.Repository

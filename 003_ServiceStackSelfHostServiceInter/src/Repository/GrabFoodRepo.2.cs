@@ -3,20 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ServiceStack.OrmLite;
-using ServiceStack_SelfHost.ServiceInterface.Data;
 using ServiceStack_SelfHost.ServiceModel.GrabFoodModel;
 
 namespace ServiceStack_SelfHost.ServiceInterface.Repository
 {
-    public class GrabFoodRepo
+    public partial class GrabFoodRepo
     {
-        public IDbConnection _db;
-
-        public GrabFoodRepo(IDbConnection db)
-        {
-            _db = db;
-        }
-
 
         /// <summary>
         /// Saves the order header, items, item modifiers and campaigns as one unit; any failure

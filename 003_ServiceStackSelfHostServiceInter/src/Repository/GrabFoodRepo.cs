@@ -10,7 +10,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
     /// <summary>
     /// Saves a delivery-platform order with its items, modifiers and campaigns in one transaction.
     /// </summary>
-    public class GrabFoodRepo
+    public partial class GrabFoodRepo
     {
         public class SaveOrderResponse
         {
@@ -30,43 +30,6 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
 
             // Constructor to initialize database connection
             _db = db;
-        }
-
-        public SaveOrderResponse SaveGrabOrder(POSGrabSubmitOrderPOSReceiveRequest request)
-        {
-            try
-            {
-                // The connection is opened only when it is closed, so an open connection from the
-                // caller is reused.
-                if (_db.State == System.Data.ConnectionState.Closed)
-                    _db.Open();
-
-                using (var transaction = _db.OpenTransaction())
-                {
-                    // The header is saved first because every child row takes the order ID it
-                    // returns.
-                    string orderMId = SaveGrabFoodOrder(request.Order);
-
-                    // Save child entities using the order ID
-                    SaveGrabFoodOrderItems(orderMId, request.Items);
-
-                    SaveGrabFoodOrderItemModifiers(orderMId, request.Modifiers);
-
-                    SaveGrabFoodOrderCampaigns(orderMId, request.Campaigns);
-
-                    // Leaving the using block without Commit disposes the transaction, which rolls
-                    // it back.
-                    transaction.Commit();
-
-                    return new SaveOrderResponse(true, "Order saved successfully");
-                }
-            }
-            catch (Exception ex)
-            {
-                // Every failure is wrapped in DataException, with the original exception kept as
-                // the inner exception.
-                throw new DataException("Failed to save GrabFood order. Transaction rolled back.", ex);
-            }
         }
 
         /// <summary>

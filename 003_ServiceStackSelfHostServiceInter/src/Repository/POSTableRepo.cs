@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStack.Common.Extensions;
 using ServiceStack.OrmLite;
-using ServiceStack_SelfHost.ServiceModel.IdentityAuth;
 using ServiceStack_SelfHost.ServiceModel.POCO;
 using ServiceStack_SelfHost.ServiceModel.Types;
 using System.Data;

@@ -4,7 +4,6 @@ using System;
 using ServiceStack_SelfHost.ServiceInterface.Repository;
 using ServiceStack_SelfHost.ServiceInterface.APIService.StockService;
 using ServiceStack_SelfHost.ServiceModel.APIServiceModel;
-using ServiceStack_SelfHost.ServiceModel.APIServiceModel.StockService;
 using ServiceStack_SelfHost.ServiceModel.Types;
 using ServiceStack_SelfHost.ServiceModel.POCO;
 

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
+using POCO = ServiceStack_SelfHost.ServiceModel.POCO;
 
 namespace TouchSeries_O2OAPI_ServiceStack.lib.License
 {
@@ -32,8 +33,8 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib.License
                 return;
             }
 
-            var smartLicenseMgr = _appHost.GetContainer().Resolve<ISmartLicenseManager>();
-            if (smartLicenseMgr.LicenseMode == SmartLicenseMode.EVALUATION)
+            var smartLicenseMgr = _appHost.GetContainer().Resolve<POCO.ISmartLicenseManager>();
+            if (smartLicenseMgr.LicenseMode == POCO.SmartLicenseMode.Evaluation)
             {
                 var isOverLimit = CheckEvaluationTransactionIsOverLimit();
                 if (isOverLimit)

@@ -1,13 +1,14 @@
 using System.Text;
+using POCO = ServiceStack_SelfHost.ServiceModel.POCO;
 
 namespace TouchSeries_O2OAPI_ServiceStack.lib.License
 {
-    public class SmartLicenseManager : ISmartLicenseManager
+    public class SmartLicenseManager : POCO.ISmartLicenseManager
     {
-        public bool IsLicensed { get; set; }
+        public bool IsPOSWebAPIModuleLicensed { get; set; }
         public bool HasCoverPlus { get; set; }
         public bool IsCoverPlusIsActive { get; set; }
-        public SmartLicenseMode LicenseMode { get; set; }
+        public POCO.SmartLicenseMode LicenseMode { get; set; }
 
         /// <summary>
         /// Construction already reads the licence files, so every property is set before the object
@@ -34,10 +35,10 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib.License
             var sbLicenseInfo = new StringBuilder();
             sbLicenseInfo.AppendLine("POS Api license info:");
             sbLicenseInfo.AppendLine();
-            if (!IsLicensed) sbLicenseInfo.AppendLine("- License file do not have POS O2O API license.");
+            if (!IsPOSWebAPIModuleLicensed) sbLicenseInfo.AppendLine("- License file do not have POS O2O API license.");
             if (!HasCoverPlus) sbLicenseInfo.AppendLine("- Invalid CoverPlus.");
             if (!IsCoverPlusIsActive) sbLicenseInfo.AppendLine("- CoverPlus is expired.");
-            if (!IsLicensed || !HasCoverPlus || !IsCoverPlusIsActive)
+            if (!IsPOSWebAPIModuleLicensed || !HasCoverPlus || !IsCoverPlusIsActive)
             {
                 sbLicenseInfo.AppendLine();
                 sbLicenseInfo.AppendLine("API Program will now run in evaluation mode. A limited amount of transactions will be processed by the API.");
@@ -52,7 +53,7 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib.License
             var slr = new SmartLicenseWebAPIReader();
 
             var isLicenseActive = slr.IsLicenseActive();
-            IsLicensed = isLicenseActive;
+            IsPOSWebAPIModuleLicensed = isLicenseActive;
 
             var hasCoverPlus = slr.CheckCoverPlus();
             HasCoverPlus = hasCoverPlus;
@@ -63,13 +64,13 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib.License
         private void SetLicenseMode()
         {
             // Licensed mode needs all three checks to pass; any single failure means Evaluation.
-            if (IsLicensed && HasCoverPlus && IsCoverPlusIsActive)
+            if (IsPOSWebAPIModuleLicensed && HasCoverPlus && IsCoverPlusIsActive)
             {
-                LicenseMode = SmartLicenseMode.Licensed;
+                LicenseMode = POCO.SmartLicenseMode.Licensed;
             }
             else
             {
-                LicenseMode = SmartLicenseMode.Evaluation;
+                LicenseMode = POCO.SmartLicenseMode.Evaluation;
             }
         }
     }

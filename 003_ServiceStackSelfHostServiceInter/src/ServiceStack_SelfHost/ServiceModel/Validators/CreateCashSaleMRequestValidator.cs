@@ -92,8 +92,8 @@ namespace ServiceStack_SelfHost.ServiceModel.Validators
             // 9: Check OrderMaster.DeliveryType Parameter's Value is "SelfPickUp" or "ExpressDelivery" since the DB column is not string type".
             string deliveryTypeFormat = $"Invalid DeliveryType: Please use 'SelfPickUp' or 'ExpressDelivery' (case sentitive) in 'DeliveryType' field.";
 
-            // Only DeliveryTypeEnum.Unknown is rejected. Any other enum value passes.
-            RuleFor(request => request.createCashSaleMRequestBody.order_master_detail.DeliveryType).Must(DeliveryType => DeliveryType != Enum.DeliveryTypeEnum.Unknown).WithMessage((request, deliveryType) => string.Format(deliveryTypeFormat, deliveryType.ToString()))
+            // Only DeliveryTypeEnum.None is rejected. Any other enum value passes.
+            RuleFor(request => request.createCashSaleMRequestBody.order_master_detail.DeliveryType).Must(DeliveryType => DeliveryType != Enum.DeliveryTypeEnum.None).WithMessage((request, deliveryType) => string.Format(deliveryTypeFormat, deliveryType.ToString()))
                 .WithErrorCode("Bad Request - Invalid Delivery Type.");
         }
 
