@@ -43,6 +43,9 @@ namespace TouchSeries_O2OAPI_ServiceStack
             SetPrivateFields(userId);
             LoadDSModule();
             LoadAccessRight();
+            // Mono's BindingSource drops a DataMember set before its DataSource, as the designer does.
+            bsModule.DataMember = "AcPosApiModuleD";
+            bsAccessRight.DataMember = "Relation_AcPosApiObjectID";
             ExpandTreeListModule();
         }
 
@@ -53,9 +56,8 @@ namespace TouchSeries_O2OAPI_ServiceStack
         }
 
         /// <summary>
-        /// Loads the module tree rows. The "Table" mapping makes Fill write into the designer's
-        /// module table. DataSet lookups match table names case-insensitively, so the differing
-        /// casing still finds that table.
+        /// Loads the module tree rows into the designer's module table. DataSet lookups match
+        /// table names case-insensitively, so the differing casing still finds that table.
         /// </summary>
         private void LoadDSModule()
         {
@@ -63,12 +65,12 @@ namespace TouchSeries_O2OAPI_ServiceStack
 
             IDbConnection iDbCon = ServiceStack.HostContext.AppHost.Container.Resolve<ServiceStack.Data.IDbConnectionFactory>().CreateDbConnection();
 
-            IDataAdapter objDataAdaptor = new SqlDataAdapter(objSelectCommand, iDbCon.ConnectionString);
-            objDataAdaptor.TableMappings.Add("Table", TABLENAME_WEBAPI_MODULE_D);
-            objDataAdaptor.FillSchema(DS_Master, SchemaType.Source);
+            iDbCon.Open();
+            IDbCommand objSelect = iDbCon.CreateCommand();
+            objSelect.CommandText = objSelectCommand;
             // Clearing before Fill stops a reload from adding a second copy of each row.
             DS_Master.Tables[TABLENAME_WEBAPI_MODULE_D].Clear();
-            objDataAdaptor.Fill(DS_Master);
+            DS_Master.Tables[TABLENAME_WEBAPI_MODULE_D].Load(objSelect.ExecuteReader());
         }
 
         /// <summary>
@@ -87,14 +89,14 @@ SELECT objsec.*,usrsec.IsAllow FROM [AcPOSApiObjectSecurityAs] objsec
 
             IDbConnection iDbCon = ServiceStack.HostContext.AppHost.Container.Resolve<ServiceStack.Data.IDbConnectionFactory>().CreateDbConnection();
 
-            SqlDataAdapter objDataAdaptor = new SqlDataAdapter(objSelectCommand, iDbCon.ConnectionString);
-            objDataAdaptor.SelectCommand.Parameters.AddWithValue("@UserId", (object)parUserId ?? DBNull.Value);
-            objDataAdaptor.TableMappings.Add("Table", TABLENAME_WEBAPI_OBJECTSECURITY_AS);
-            objDataAdaptor.FillSchema(DS_Master, SchemaType.Source);
+            iDbCon.Open();
+            IDbCommand objSelect = iDbCon.CreateCommand();
+            objSelect.CommandText = objSelectCommand;
+            objSelect.Parameters.Add(new SqlParameter("@UserId", (object)parUserId ?? DBNull.Value));
             // This method also runs again from getPermissionListFromDB, and clearing first keeps
             // that reload from duplicating rows.
             DS_Master.Tables[TABLENAME_WEBAPI_OBJECTSECURITY_AS].Clear();
-            objDataAdaptor.Fill(DS_Master);
+            DS_Master.Tables[TABLENAME_WEBAPI_OBJECTSECURITY_AS].Load(objSelect.ExecuteReader());
         }
 
         private void btn_SaveUserAccessRight_Click(object sender, EventArgs e)
