@@ -806,29 +806,21 @@ namespace ServiceStack_SelfHost.ServiceInterface
 
                 try
                 {
-                    SqlCommand cmdCompanyProfile = new SqlCommand();
+                    IDbCommand cmdCompanyProfile = Db.CreateCommand();
 
                     cmdCompanyProfile.CommandText = "Select top 1 * from syscompanyProfile";
                     cmdCompanyProfile.CommandType = CommandType.Text;
-                    cmdCompanyProfile.Connection = (SqlConnection)Db.ToDbConnection();
                     cmdCompanyProfile.CommandTimeout = 120;
 
-                    SqlDataAdapter daCompanyProfile = new SqlDataAdapter();
-                    daCompanyProfile.SelectCommand = cmdCompanyProfile;
+                    using (IDataReader reader = cmdCompanyProfile.ExecuteReader()) dataSet.Load(reader, LoadOption.OverwriteChanges, "SysCompanyProfile");
 
-                    daCompanyProfile.Fill(dataSet, "SysCompanyProfile");
-
-                    SqlCommand cmd = new SqlCommand();
+                    IDbCommand cmd = Db.CreateCommand();
                     cmd.CommandText = sqlScriptBuilder.ToString();
                     cmd.CommandType = CommandType.Text;
-                    cmd.Parameters.AddWithValue("MG_Increment_ID", paramMG_Increment_ID);
-                    cmd.Connection = (SqlConnection)Db.ToDbConnection();
+                    cmd.Parameters.Add(new SqlParameter("MG_Increment_ID", paramMG_Increment_ID));
                     cmd.CommandTimeout = 120;
 
-                    SqlDataAdapter da = new SqlDataAdapter();
-                    da.SelectCommand = cmd;
-
-                    da.Fill(dataSet, dataSourceName);
+                    using (IDataReader reader = cmd.ExecuteReader()) dataSet.Load(reader, LoadOption.OverwriteChanges, dataSourceName);
 
                     stiReport.RegData(dataSet);
                     stiReport.Render(false);

@@ -100,11 +100,12 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
 
             try
             {
-                SqlDataAdapter sda = new SqlDataAdapter(query, _db.ConnectionString);
+                IDbCommand sda = _db.CreateCommand();
+                sda.CommandText = query;
                 DataSet dataSet = new DataSet();
                 // The table is filled under KITCHEN_DT_NAME, so the spreading step and PrintReport
                 // can find it by that name.
-                sda.Fill(dataSet, KITCHEN_DT_NAME);
+                using (IDataReader reader = sda.ExecuteReader()) dataSet.Load(reader, LoadOption.OverwriteChanges, KITCHEN_DT_NAME);
 
                 sda.Dispose();
                 
@@ -206,9 +207,10 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
             var printerNoParam = OrmLiteUtils.SqlParam(printerNo.ToString());
 
             var query = "Exec pfRpPosKitchen '" + docNoParam + "', '" + printerNoParam + "'";
-            SqlDataAdapter sda = new SqlDataAdapter(query, _db.ConnectionString);
+            IDbCommand sda = _db.CreateCommand();
+            sda.CommandText = query;
             DataSet dataSet = new DataSet();
-            sda.Fill(dataSet, KITCHEN_DT_NAME);
+            using (IDataReader reader = sda.ExecuteReader()) dataSet.Load(reader, LoadOption.OverwriteChanges, KITCHEN_DT_NAME);
             sda.Dispose();
 
             // The copy is detached from the local DataSet, so callers can add it to another one.
@@ -222,8 +224,9 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
         /// <returns></returns>
         private DataSet GetSysCompanyDataTable(DataSet dataSet)
         {
-            SqlDataAdapter sda = new SqlDataAdapter("Select top 1 * from syscompanyProfile", _db.ConnectionString);
-            sda.Fill(dataSet, "SysCompanyProfile");
+            IDbCommand sda = _db.CreateCommand();
+            sda.CommandText = "Select top 1 * from syscompanyProfile";
+            using (IDataReader reader = sda.ExecuteReader()) dataSet.Load(reader, LoadOption.OverwriteChanges, "SysCompanyProfile");
             sda.Dispose();
             return dataSet;
         }
@@ -345,9 +348,10 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
         private DataSet ExecuteStoreProc(string query, string tableName) 
         {
 
-            SqlDataAdapter sda = new SqlDataAdapter(query, _db.ConnectionString);
+            IDbCommand sda = _db.CreateCommand();
+            sda.CommandText = query;
             DataSet DataSet = new DataSet();
-            sda.Fill(DataSet, tableName);
+            using (IDataReader reader = sda.ExecuteReader()) DataSet.Load(reader, LoadOption.OverwriteChanges, tableName);
             sda.Dispose();
             return DataSet;
         }
