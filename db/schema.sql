@@ -2,8 +2,9 @@
 -- Tables mapped by the POCOs (columns = public properties) and the tables/columns named by the given raw SQL.
 -- Keys follow OrmLite's rule ([PrimaryKey]/[Key], else the first property), except where a document or group
 -- holds several rows (AcCSD, AcCSMPayment, AcCSMInCardPrePaidTrx, sysdocno, AcStkAll, AcStkMultiBarcode,
--- AcModifierItem, AcModifier). AcGrabFood* hold the columns of both POCO families (types and keys of the live
--- Ac* classes). AcCSM strings are VARCHAR(100) to stay under MariaDB's 64 KB row limit.
+-- AcModifierItem, AcModifier; AcGrabFoodOrderItem/Campaign, keyed by order and item number/campaign id).
+-- AcGrabFood* hold the columns of both POCO families (types of the live Ac* classes). AcCSM strings are
+-- VARCHAR(100) to stay under MariaDB's 64 KB row limit.
 CREATE TABLE AcCAT (Code VARCHAR(255) NOT NULL, Description VARCHAR(255), CreateBy VARCHAR(255), Printer1 INT,
   StockDefault CHAR(1), PRIMARY KEY (Code));
 CREATE TABLE sysdocno (Terminal VARCHAR(255) NOT NULL, DocumentGroup VARCHAR(255),
@@ -152,18 +153,18 @@ CREATE TABLE AcGrabFoodOrderM (AcGrabFoodOrderMId VARCHAR(255) NOT NULL, OrderId
   CreateDate DATETIME, EditBy VARCHAR(255), EditDate DATETIME, Stamp INT, JsonRequest TEXT, OrderStatus VARCHAR(255),
   GrabOrderState VARCHAR(255), Message TEXT, PRIMARY KEY (AcGrabFoodOrderMId));
 CREATE TABLE AcGrabFoodOrderItem (AcGrabFoodOrderMId VARCHAR(255) NOT NULL, AcGrabFoodOrderItemId VARCHAR(255),
-  AcGrabFoodMenuItemId VARCHAR(255), AcStockID VARCHAR(255), AcStockUOMID VARCHAR(255), itemNo INT, Quantity DOUBLE,
-  Price DOUBLE, Tax DOUBLE, Specifications TEXT, OrderId VARCHAR(255), AcGrabFoodItemID VARCHAR(255),
-  GrabFoodItemID VARCHAR(255), OriQuantity INT, PRIMARY KEY (AcGrabFoodOrderMId));
+  AcGrabFoodMenuItemId VARCHAR(255), AcStockID VARCHAR(255), AcStockUOMID VARCHAR(255), itemNo INT NOT NULL,
+  Quantity DOUBLE, Price DOUBLE, Tax DOUBLE, Specifications TEXT, OrderId VARCHAR(255), AcGrabFoodItemID VARCHAR(255),
+  GrabFoodItemID VARCHAR(255), OriQuantity INT, PRIMARY KEY (AcGrabFoodOrderMId, itemNo));
 CREATE TABLE AcGrabFoodOrderItemModifier (AcGrabFoodOrderMId VARCHAR(255), AcGrabFoodOrderItemId VARCHAR(255),
   AcGrabFoodOrderItemModifierId VARCHAR(255) NOT NULL, AcStockID VARCHAR(255), AcStockUOMID VARCHAR(255),
   Quantity DOUBLE, Price DOUBLE, Tax DOUBLE, ItemNo INT, OrderId VARCHAR(255), AcGrabFoodModifierItemId VARCHAR(255),
   PRIMARY KEY (AcGrabFoodOrderItemModifierId));
 CREATE TABLE AcGrabFoodOrderCampaign (AcGrabFoodOrderMId VARCHAR(255) NOT NULL,
-  AcGrabFoodOrderCampaignId VARCHAR(255), CampaignName VARCHAR(255), CampaignLevel VARCHAR(255),
+  AcGrabFoodOrderCampaignId VARCHAR(255) NOT NULL, CampaignName VARCHAR(255), CampaignLevel VARCHAR(255),
   CampaignType VARCHAR(255), UsageCount INT, MexFundedRatio DOUBLE, DeductedAmount DOUBLE, DeductedPart VARCHAR(255),
   AppliedItemIDsArray TEXT, FreeItemid VARCHAR(255), FreeItemname VARCHAR(255), FreeItemquantity INT,
-  FreeItemprice DOUBLE, PRIMARY KEY (AcGrabFoodOrderMId));
+  FreeItemprice DOUBLE, PRIMARY KEY (AcGrabFoodOrderMId, AcGrabFoodOrderCampaignId));
 CREATE TABLE AcGrabMartOrderM (AcGrabMartOrderMId VARCHAR(255) NOT NULL, OrderId VARCHAR(255),
   ShortOrderNumber VARCHAR(255), MerchantID VARCHAR(255), PartnerMerchantID VARCHAR(255), PaymentType VARCHAR(255),
   OrderStatus VARCHAR(255), GrabOrderState VARCHAR(255), OrderTime DATETIME, SubmitTime DATETIME,
