@@ -20,6 +20,25 @@ namespace ServiceStack_SelfHost.ServiceInterface
     {
         private const int PageCount = 20;
 
+        public object Get(MagentoOrders request)
+        {
+            var docHeaders = Db.Select<AcMagentoOrderM>().Where(o => request.AcMagentoOrderMID == null || o.AcMagentoOrderMID == request.AcMagentoOrderMID).OrderBy(p => p.AcMagentoOrderMID);
+            var docDetails = Db.Select<AcMagentoOrderD>();
+            var docVouchers = Db.Select<AcMagentoOrderVoucher>();
+
+            var response = new MagentoOrdersResponse();
+            foreach (var docHeader in request.Page == null ? docHeaders : docHeaders.Skip((request.Page.Value - 1) * PageCount).Take(PageCount))
+            {
+                response.Orders.Add(new MagentoOrder
+                {
+                    DocumentHeader = docHeader,
+                    DocumentDetails = docDetails.Where(o => o.AcMagentoOrderMID == docHeader.AcMagentoOrderMID).OrderBy(p => p.ItemNo).ToList(),
+                    DocumentVouchers = docVouchers.Where(o => o.MG_Order_ID == docHeader.MG_Order_ID).OrderBy(p => p.ItemNo).ToList()
+                });
+            }
+            return response;
+        }
+
         [RequiredPermission("MagentoOrders.ADD")]
         public object Post(CreateMagentoOrder request)
         {
