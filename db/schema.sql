@@ -2,8 +2,9 @@
 -- Tables mapped by the POCOs (columns = public properties) and the tables/columns named by the given raw SQL.
 -- Keys follow OrmLite's rule ([PrimaryKey]/[Key], else the first property), except where a document or group
 -- holds several rows (AcCSD, AcCSMPayment, AcCSMInCardPrePaidTrx, sysdocno, AcStkAll, AcStkMultiBarcode,
--- AcModifierItem, AcModifier). AcGrabFood* hold the columns of both POCO families (types and keys of the live
--- Ac* classes). AcCSM strings are VARCHAR(100) to stay under MariaDB's 64 KB row limit.
+-- AcModifierItem, AcModifier, AcLalamoveCreateDeliveryOrderWithDefaultValue). AcGrabFood* hold the columns of
+-- both POCO families (types and keys of the live Ac* classes). AcCSM strings are VARCHAR(100) to stay under
+-- MariaDB's 64 KB row limit.
 CREATE TABLE AcCAT (Code VARCHAR(255) NOT NULL, Description VARCHAR(255), CreateBy VARCHAR(255), Printer1 INT,
   StockDefault CHAR(1), PRIMARY KEY (Code));
 CREATE TABLE sysdocno (Terminal VARCHAR(255) NOT NULL, DocumentGroup VARCHAR(255),
@@ -133,7 +134,7 @@ CREATE TABLE AcModifier (ModifierGroup VARCHAR(255) NOT NULL, Modifier VARCHAR(2
   Price DOUBLE, Barcode VARCHAR(255), PRIMARY KEY (ModifierGroup, Modifier));
 CREATE TABLE AcLalamoveCreateDeliveryOrderWithDefaultValue (DocumentNo VARCHAR(255) NOT NULL,
   DefaultVehicleServiceType VARCHAR(255), DefaultDeliveryScheduleTime DATETIME, CreateBy VARCHAR(255),
-  CreateDate DATETIME, PRIMARY KEY (DocumentNo));
+  CreateDate DATETIME, KEY (DocumentNo));
 CREATE TABLE AcPosApiUserSecurityAs (AcPosApiUserSecurityAsID VARCHAR(255) NOT NULL, AcPosApiUserID VARCHAR(255),
   AcPosApiObjectID VARCHAR(255), AcPosApiObjectSecurityID VARCHAR(255), IsAllow VARCHAR(255), CreateBy VARCHAR(255),
   CreateDate DATETIME, EditBy VARCHAR(255), EditDate DATETIME, Stamp INT, PRIMARY KEY (AcPosApiUserSecurityAsID));

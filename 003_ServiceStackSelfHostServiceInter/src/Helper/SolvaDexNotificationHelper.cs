@@ -12,9 +12,9 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
         public SolvaDexNotificationHelper(string filePath)
         {
             _Player = new SoundPlayer(filePath);
-            // Loading starts in the background. Play and PlaySync still load the file themselves
-            // if it is not ready yet.
-            _Player.LoadAsync();
+            // Loads now, so a missing file fails here, in the caller's try (Mono's LoadAsync and
+            // Play would fail on a pool thread and end the process).
+            _Player.Load();
         }
 
         /// <summary>
