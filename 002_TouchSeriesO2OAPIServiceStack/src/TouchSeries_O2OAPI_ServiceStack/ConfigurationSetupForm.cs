@@ -65,8 +65,9 @@ namespace TouchSeries_O2OAPI_ServiceStack
 
         private void btn_Exit_Click ( object sender , EventArgs e )
             {
-            // Exit disposes the form without saving, and RequiredRestart stays false.
-            Dispose ( );
+            // Exit closes the form without saving, and RequiredRestart stays false. Close, not
+            // Dispose: Mono leaves the owner window disabled when a modal form is disposed.
+            Close ( );
             }
 
         #region ======= The Controller Class =====
