@@ -34,7 +34,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
             _db = db;
             var sysSettingRepo = new SysSettingRepo(_db);
             SysSetting sysSetting = sysSettingRepo.GetFirstSysSetting();
-            var reportDirectory = PathUtils.CombinePaths(sysSetting.WebApiPOSFolderPath, REPORT_FOLDER_NAME);
+            var reportDirectory = Path.Combine(sysSetting.WebApiPOSFolderPath ?? "", REPORT_FOLDER_NAME);
             _reportFolderPath = CheckAndReturnValidReportPath(reportDirectory);
         }
 
@@ -45,8 +45,8 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
         /// </summary>
         public string CheckAndReturnValidReportPath(string reportDirectory)
         {
-            // Forward slashes are turned into backslashes before the existence test.
-            reportDirectory = reportDirectory.Replace("/", @"\");
+            // Forward slashes are turned into the platform's separator (backslashes on Windows) before the existence test.
+            reportDirectory = reportDirectory.Replace('/', Path.DirectorySeparatorChar);
             if (Directory.Exists(reportDirectory))
                 return reportDirectory;
             else
@@ -148,7 +148,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
 
                 StiReport stiReport = new StiReport();
 
-                string reportPath = PathUtils.CombinePaths(_reportFolderPath, reportFormatName);
+                string reportPath = Path.Combine(_reportFolderPath, reportFormatName);
                 stiReport.Load(reportPath ?? "");
 
                 // The report finds tables by name, so the copied table keeps the caller's table
@@ -244,6 +244,9 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
             // so original PositionNo values must stay under 1000. e.g. position 1 with qty 3
             // becomes 1001, 1002 and 1003, and position 2 with qty 1 becomes 1004.
             int currentEntryNo = 1000;
+            // Rows read from MariaDB bring its key columns as a primary key, which SqlDataAdapter.Fill never set:
+            // dropped, so the Merge below appends.
+            dataSet.Tables[KITCHEN_DT_NAME].PrimaryKey = null;
             DataRowCollection dataRow = dataSet.Tables[KITCHEN_DT_NAME].Rows;
 
             DataTable newAppendedRows = new DataTable();
