@@ -13,11 +13,14 @@ namespace TouchO2O.Tests
     public class DirectCashSalesTests : IDisposable
     {
         static readonly string PrintDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrintOutput");
-        /// <summary>The POS folder (SysSetting.WebApiPOSFolderPath) with placeholder reports in Report/.</summary>
-        static readonly string PosDir = Path.Combine(Path.GetTempPath(), "o2o-dx-pos");
+        /// <summary>The POS folder (SysSetting.WebApiPOSFolderPath, relative to the current folder) with placeholder reports in
+        /// Report/. On Linux the code's existence test looks for a folder named "{folder}\Report" (the backslash stays part
+        /// of the name), while the report files are read from {folder}/Report/, so both are made.</summary>
+        const string PosDir = "o2o-dx-pos";
 
         static DirectCashSalesTests()
         {
+            Directory.CreateDirectory(PosDir + "\\Report");
             Directory.CreateDirectory(Path.Combine(PosDir, "Report"));
             foreach (var r in new[] { "HoldSales", "HoldKitchen", "Kitchen", "DXFormat" }) File.WriteAllText(Path.Combine(PosDir, "Report", r + ".mrt"), "<StiSerializer />");
         }

@@ -34,7 +34,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
             _db = db;
             var sysSettingRepo = new SysSettingRepo(_db);
             SysSetting sysSetting = sysSettingRepo.GetFirstSysSetting();
-            var reportDirectory = Path.Combine(sysSetting.WebApiPOSFolderPath ?? "", REPORT_FOLDER_NAME);
+            var reportDirectory = PathUtils.CombinePaths(sysSetting.WebApiPOSFolderPath, REPORT_FOLDER_NAME);
             _reportFolderPath = CheckAndReturnValidReportPath(reportDirectory);
         }
 
@@ -45,8 +45,8 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
         /// </summary>
         public string CheckAndReturnValidReportPath(string reportDirectory)
         {
-            // Forward slashes are turned into the platform's separator (backslashes on Windows) before the existence test.
-            reportDirectory = reportDirectory.Replace('/', Path.DirectorySeparatorChar);
+            // Forward slashes are turned into backslashes before the existence test.
+            reportDirectory = reportDirectory.Replace("/", @"\");
             if (Directory.Exists(reportDirectory))
                 return reportDirectory;
             else
@@ -148,7 +148,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
 
                 StiReport stiReport = new StiReport();
 
-                string reportPath = Path.Combine(_reportFolderPath, reportFormatName);
+                string reportPath = PathUtils.CombinePaths(_reportFolderPath, reportFormatName);
                 stiReport.Load(reportPath ?? "");
 
                 // The report finds tables by name, so the copied table keeps the caller's table
