@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using Xunit;
@@ -35,17 +37,29 @@ namespace TouchO2O.Tests
         static string Campaign(string id, string applied) =>
             $"{{'id':'{id}','name':'Promo','level':'order','usageCount':1,'deductedAmount':300,'appliedItemIDs':{applied}}}";
 
+        // The program's backslash stays part of the file name on Linux (see MagentoOrdersTests).
+        static readonly string Pos = ConfigurationManager.AppSettings["POSDirectory"], Mo = Pos + "OnlineOrderNotification\\GrabFoodOrder.mo";
+
+        static void OldMo()
+        {
+            Directory.CreateDirectory(Pos);
+            File.WriteAllText(Mo, "old");
+        }
+
         static object Rows(string table, string id) =>
             ApiFixture.Scalar($"SELECT COUNT(*) FROM {table} WHERE AcGrabFoodOrderMId = @id", ("@id", id));
 
         [Fact]
-        public void GrabFood_order_is_stored_with_items_modifiers_and_campaigns_without_permission()
+        public void GrabFood_order_is_stored_with_items_modifiers_and_campaigns_without_permission_and_the_pos_told()
         {
+            OldMo();
             string id = "GF-" + Guid.NewGuid().ToString("N");
             string body = Food(id, Item("menu-1", 1250, Modifier(id + "-a", 150) + "," + Modifier(id + "-b", 0)) + "," + Item("menu-2", 800, Modifier(id + "-c", 50)),
                 Campaign("c1", "['menu-1','menu-2']") + "," + Campaign("c2", "[]"));
-            var (status, _) = ApiFixture.Send(NoPermissionClient(), HttpMethod.Post, "smartgrab/orders", body);
-            Assert.Equal(HttpStatusCode.NoContent, status);
+            var (status, response) = ApiFixture.Send(NoPermissionClient(), HttpMethod.Post, "smartgrab/orders", body);
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal("{\"Success\":true,\"Message\":\"Order saved successfully.\"}", response);
+            Assert.StartsWith($"Order Number: {id}. Date: ", File.ReadAllText(Mo));
             // Amounts are divided by 10^exponent except Subtotal and Tax; a missing time is clamped to SQL Server's minimum.
             Assert.Equal("Y|2000|100|5|23|1753-01-01|N|1", ApiFixture.Scalar(@"SELECT CONCAT_WS('|', Cutlery, Subtotal, Tax, DeliveryFee,
                 EaterPayment, DATE(CompleteTime), AllowChange, JsonRequest = @b) FROM AcGrabFoodOrderM WHERE AcGrabFoodOrderMId = @id",
@@ -63,7 +77,7 @@ namespace TouchO2O.Tests
         {
             string id = "GF-" + Guid.NewGuid().ToString("N");
             foreach (int price in new[] { 1000, 1500 })
-                Assert.Equal(HttpStatusCode.NoContent, ApiFixture.Post("smartgrab/orders",
+                Assert.Equal(HttpStatusCode.OK, ApiFixture.Post("smartgrab/orders",
                     Food(id, Item("menu-1", price, Modifier(id + "-a", price)), Campaign("c1", "[]"))).Status);
             Assert.Equal("1 1 15 15 1", ApiFixture.Scalar(@"SELECT CONCAT_WS(' ', (SELECT COUNT(*) FROM AcGrabFoodOrderM WHERE AcGrabFoodOrderMId = @id),
                 COUNT(*), MAX(i.Price), (SELECT MAX(Price) FROM AcGrabFoodOrderItemModifier WHERE AcGrabFoodOrderMId = @id),
@@ -75,9 +89,11 @@ namespace TouchO2O.Tests
         {
             // The campaign without appliedItemIDs fails after the header, items and modifiers were written.
             string id = "GF-" + Guid.NewGuid().ToString("N");
+            OldMo();
             var (status, body) = ApiFixture.Post("smartgrab/orders", Food(id, Item("menu-1", 1000, Modifier(id + "-a", 0)), Campaign("c1", "null")));
             Assert.Equal(HttpStatusCode.InternalServerError, status);
-            Assert.Contains("Unable to save new GrabOrder into Database.Transaction Rollback", body);
+            Assert.Contains("\"Success\":false,\"Message\":\"Failed to save GrabFood order. Error: Unable to save new GrabOrder into Database.Transaction Rollback", body);
+            Assert.Equal("old", File.ReadAllText(Mo));
             foreach (var table in new[] { "AcGrabFoodOrderM", "AcGrabFoodOrderItem", "AcGrabFoodOrderItemModifier", "AcGrabFoodOrderCampaign" })
                 Assert.Equal(0L, Rows(table, id));
         }

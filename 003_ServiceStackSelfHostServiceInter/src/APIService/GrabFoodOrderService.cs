@@ -13,8 +13,50 @@ using System.IO;
 
 namespace ServiceStack_SelfHost.ServiceInterface.APIService
 {
-    public partial class GrabFoodOrderService : Service
+    /// <summary>
+    /// Receives orders pushed by GrabFood; only authentication is required, no module permission.
+    /// </summary>
+    [Authenticate]
+    public class GrabFoodOrderService : Service
     {
+        /// <summary>
+        /// Doc:
+        /// phpDoc\Web_Api_Menu_ApiIndex.html#sec-POST--{merchantID}-pos-{posMerchantID}-pos-order-submitorderpos-add
+        /// (Order Service Submit POS Order)
+        /// </summary>
+        public GrabFoodRepo.SaveOrderResponse Post(POSGrabSubmitOrderPOSReceiveRequest request)
+        {
+            return SaveGrabFoodOrderIntoDatabase(request);
+        }
+
+        /// <summary>
+        /// Save Grab orders into the database together with the raw request body.
+        /// </summary>
+        /// <param name="request"></param>
+        private GrabFoodRepo.SaveOrderResponse SaveGrabFoodOrderIntoDatabase(POSGrabSubmitOrderPOSReceiveRequest request)
+        {
+            try
+            {
+                var grabFoodRepo = new GrabFoodRepo(Db);
+                // The raw body is read separately so the order is stored exactly as sent, alongside
+                // the deserialized request.
+                string requestBody = this.Request.GetRawBody();
+                grabFoodRepo.SaveGrabOrder(request, requestBody);
+
+                NotifyPOSForNewGrabFoodOrder(request.AcGrabFoodOrderMID);
+
+                PlayGrabFoodNotificationSound(request.AcGrabFoodOrderMID);
+
+                return new GrabFoodRepo.SaveOrderResponse(true, "Order saved successfully.");
+            }
+            catch(Exception ex)
+            {
+                Response.StatusCode = 500;
+                Response.StatusDescription = "Internal Server Error";
+                return new GrabFoodRepo.SaveOrderResponse(false, $"Failed to save GrabFood order. Error: {ex.Message}");
+            }
+        }
+
         /// <summary>
         /// Notify POS by writing to the notification trigger file, if it exists, so the POS
         /// can process the grab order immediately instead of waiting until the schedule interval time
