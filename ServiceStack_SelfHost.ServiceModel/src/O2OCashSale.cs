@@ -120,16 +120,16 @@ namespace ServiceStack_SelfHost.ServiceModel
         public DataTable CreateDataTable()
         {
             //https://stackoverflow.com/questions/20618133/constructing-a-datatable-from-a-class
-            DataTable _dataTable = new DataTable();
+            DataTable dataTable = new DataTable();
 
             // write each property of this object into a new column
             foreach (var prop in this.GetType().GetProperties())
             {
                 // Columns are typed from the property type. Both current properties are strings,
                 // so a new non-string property brings a column of its own type.
-                _dataTable.Columns.Add(new DataColumn(prop.Name, prop.PropertyType));
+                dataTable.Columns.Add(new DataColumn(prop.Name, prop.PropertyType));
             }
-            DataRow row = _dataTable.NewRow();
+            DataRow row = dataTable.NewRow();
             // A second reflection pass is needed because a row can be created only after all its
             // columns exist.
             foreach (var prop in this.GetType().GetProperties())
@@ -140,11 +140,11 @@ namespace ServiceStack_SelfHost.ServiceModel
             }
             // AcceptChanges marks the row Unchanged instead of Added, so anything that looks only
             // for added rows will skip it.
-            _dataTable.Rows.Add(row);
+            dataTable.Rows.Add(row);
             //AcceptChanges https://stackoverflow.com/questions/9654670/what-is-the-practical-use-of-datatable-acceptchanges.
-            _dataTable.AcceptChanges();
+            dataTable.AcceptChanges();
             
-            return _dataTable;
+            return dataTable;
         }
         
     }

@@ -21,8 +21,8 @@ namespace ServiceStack_SelfHost.ServiceModel.POCO
 
 			float amount = 0;
 			// Amounts are read with a dot as the decimal point, whatever the machine's culture.
-			bool isSuccessParsedDouble = float.TryParse(order.Amount, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out amount);
-			Amount = (isSuccessParsedDouble) ? amount : 0;
+			bool isParsed = float.TryParse(order.Amount, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out amount);
+			Amount = (isParsed) ? amount : 0;
 		}
 	}
 
@@ -43,8 +43,8 @@ namespace ServiceStack_SelfHost.ServiceModel.POCO
 			this.Code = order.Code;
 
 			float amount = 0;
-			bool isSuccessParsedDouble = float.TryParse(order.Amount, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out amount);
-			Amount = (isSuccessParsedDouble) ? amount : 0;
+			bool isParsed = float.TryParse(order.Amount, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out amount);
+			Amount = (isParsed) ? amount : 0;
 		}
 	}
 
