@@ -3,6 +3,8 @@ using ServiceStack.Auth;
 using ServiceStack.Configuration;
 using ServiceStack.OrmLite;
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 namespace TouchSeries_O2OAPI_ServiceStack.lib
 {
@@ -21,22 +23,22 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib
 		{
 			IAppHost appHost = HostContext.AppHost;
 			ApiKeyAuthProvider apiKeyAuthProvider = (ApiKeyAuthProvider)AuthenticateService.GetAuthProvider("apikey");
-			using (System.Data.IDbConnection dbConnection = AppHostExtensions.GetContainer(appHost).Resolve<ServiceStack.Data.IDbConnectionFactory>().Open())
+			using (IDbConnection dbConnection = appHost.GetContainer().Resolve<ServiceStack.Data.IDbConnectionFactory>().Open())
 			{
 				// ApiKey.UserAuthId is a string, so the ids are parsed back to int; a non-numeric
 				// value makes int.Parse throw here.
-				System.Collections.Generic.List<int> userWithKeysIds = OrmLiteReadApi.Column<string>(dbConnection, OrmLiteReadExpressionsApi.From<ApiKey>(dbConnection).SelectDistinct((ApiKey x) => x.UserAuthId)).Map(new Func<string, int>(int.Parse));
+				List<int> userWithKeysIds = dbConnection.Column<string>(dbConnection.From<ApiKey>().SelectDistinct(x => x.UserAuthId)).Map(int.Parse);
 				// The Count == 0 test lets every user match when no keys exist yet, instead of
 				// relying on an empty IN list.
-				System.Collections.Generic.List<string> source = OrmLiteReadApi.Column<string>(dbConnection, OrmLiteReadExpressionsApi.From<UserAuth>(dbConnection).Where((UserAuth x) => userWithKeysIds.Count == 0 || !userWithKeysIds.Contains(x.Id)).Select((UserAuth x) => x.Id));
+				List<string> userIdsWithoutKeys = dbConnection.Column<string>(dbConnection.From<UserAuth>().Where(x => userWithKeysIds.Count == 0 || !userWithKeysIds.Contains(x.Id)).Select(x => x.Id));
 				// The cast fails at run time if the registered auth repository does not implement
 				// IManageApiKeys.
-				IManageApiKeys manageApiKeys = (IManageApiKeys)((IResolver)appHost).TryResolve<IAuthRepository>();
-				foreach (string current in source)
+				IManageApiKeys manageApiKeys = (IManageApiKeys)appHost.TryResolve<IAuthRepository>();
+				foreach (string userId in userIdsWithoutKeys)
 				{
 					// Keys are generated with no environments, since an empty array is passed.
-					System.Collections.Generic.List<ApiKey> entry = apiKeyAuthProvider.GenerateNewApiKeys(current.ToString(), new string[0]);
-					manageApiKeys.StoreAll(entry);
+					List<ApiKey> apiKeys = apiKeyAuthProvider.GenerateNewApiKeys(userId, new string[0]);
+					manageApiKeys.StoreAll(apiKeys);
 				}
 			}
 		}

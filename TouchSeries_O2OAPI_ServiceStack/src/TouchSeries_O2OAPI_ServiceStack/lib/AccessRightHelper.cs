@@ -68,7 +68,7 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib
                 throw new System.ArgumentException( "UserId can not be parse into integer. Unable to select user in UserAuth." ); 
             }
 
-            using( var db = ServiceStack.AppHostExtensions.GetContainer( ServiceStack.HostContext.AppHost ).Resolve<IDbConnectionFactory>().Open())
+            using( var db = ServiceStack.HostContext.AppHost.GetContainer().Resolve<IDbConnectionFactory>().Open())
             {
                 // UpdateOnly writes just the Permissions column, and only for the row with this
                 // Id.
@@ -81,7 +81,7 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib
         {
             List<AcPosApiUserSecurityAs> allowedList = null;
 
-            using ( var db = ServiceStack.AppHostExtensions.GetContainer( ServiceStack.HostContext.AppHost ).Resolve<IDbConnectionFactory>().Open())
+            using ( var db = ServiceStack.HostContext.AppHost.GetContainer().Resolve<IDbConnectionFactory>().Open())
             {
                 // The first Where filters in SQL on AcPosApiUserID; the IsAllow filter runs in
                 // memory on the returned rows, and values other than exactly "Y" are excluded.

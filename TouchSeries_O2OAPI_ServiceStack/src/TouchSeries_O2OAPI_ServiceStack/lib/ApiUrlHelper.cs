@@ -20,9 +20,8 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib
             string portNumber = string.Empty;
 
             #region 不限定為http而是取出所有port號
-            string input = CfgUrlMySelf;
             string pattern = @":([0-9]+)/";
-            Match match = Regex.Match( input, pattern );
+            Match match = Regex.Match( CfgUrlMySelf, pattern );
             // Groups.Count is always 2 for this pattern, even without a match; the real test is
             // the capture count of group 1.
             if (match.Groups.Count > 0)
@@ -30,7 +29,7 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib
                 CaptureCollection groupCaptureCollection = match.Groups[ 1 ].Captures;
                 if (groupCaptureCollection.Count > 0)
                 {
-                    portNumber = groupCaptureCollection[ 0 ].Value.ToString();
+                    portNumber = groupCaptureCollection[ 0 ].Value;
                 }
             }
             #endregion

@@ -15,14 +15,14 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib
         {
             try
             {
-                var newAssignRoles = new UserAuth();
-                newAssignRoles.UserName = username;
-                newAssignRoles.Roles = new List<string> { role };
-                newAssignRoles.Permissions = permissions;
+                var newUser = new UserAuth();
+                newUser.UserName = username;
+                newUser.Roles = new List<string> { role };
+                newUser.Permissions = permissions;
                 // Throws ArgumentException on invalid user data, which is caught below so start-up
                 // continues without the user.
-                newAssignRoles.ValidateNewUser();
-                authRepo.CreateUserAuth(newAssignRoles, password);
+                newUser.ValidateNewUser();
+                authRepo.CreateUserAuth(newUser, password);
             }
             catch (ArgumentException ex)
             {

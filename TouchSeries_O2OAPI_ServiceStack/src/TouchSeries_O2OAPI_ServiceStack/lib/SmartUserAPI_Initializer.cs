@@ -35,27 +35,27 @@ namespace TouchSeries_O2OAPI_ServiceStack.lib
 
             // The default admin is created only on an empty user table, so restarts do not add
             // duplicates.
-            var users = authRepo.GetUserAuths().Count == 0;
-            if (users)
+            var noUsers = authRepo.GetUserAuths().Count == 0;
+            if (noUsers)
             {
                 //Create User While Have no any users
-                var userDetail = new ManageUserHelper();
+                var manageUserHelper = new ManageUserHelper();
 
                 var username = _appSetting.GetString("WebAPIUsername");
                 var password = _appSetting.GetString("WebAPIPassword");
                 var role = "SYSADMIN";
                 var permissions = new List<string>();
 
-                userDetail.AddUser(authRepo, username, password, role, permissions);
+                manageUserHelper.AddUser(authRepo, username, password, role, permissions);
                 // Reads the user back to get the id the database assigned; this is null if AddUser
                 // failed, making the next lines throw.
-                var user_db_static = authRepo.GetUserAuthByUserName(username);
+                var user = authRepo.GetUserAuthByUserName(username);
                 AccessRightHelper accessRightHelper = new AccessRightHelper();
                 // Access rights must be set before they are copied into the Permissions column.
-                accessRightHelper.SetDefaultValues_ForAccessRight(user_db_static.Id.ToString(), true);
+                accessRightHelper.SetDefaultValues_ForAccessRight(user.Id.ToString(), true);
 
                 //Save Access Right Permission INTO UserAuth ( Permissions Column)
-                accessRightHelper.SavePermissionFromAcWebApiUserSecurityAs_IntoUserAuth(user_db_static.Id.ToString());
+                accessRightHelper.SavePermissionFromAcWebApiUserSecurityAs_IntoUserAuth(user.Id.ToString());
             }
         }
     }
