@@ -1,6 +1,7 @@
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
+using ServiceStack;
 using ServiceStack.Auth;
 using ServiceStack.OrmLite;
 using System;
@@ -36,8 +37,8 @@ namespace TouchSeries_O2OAPI_ServiceStack
         {
             InitializeComponent();
 
-            AccessRightHelper AR = new AccessRightHelper();
-            AR.SetDefaultValues_ForAccessRight(userId, isAllowed: false);
+            AccessRightHelper accessRightHelper = new AccessRightHelper();
+            accessRightHelper.SetDefaultValues_ForAccessRight(userId, isAllowed: false);
 
 
             SetPrivateFields(userId);
@@ -142,8 +143,8 @@ SELECT objsec.*,usrsec.IsAllow FROM [AcPOSApiObjectSecurityAs] objsec
             }
 
             // This runs whether or not the database save above succeeded.
-            AccessRightHelper AR = new AccessRightHelper();
-            AR.SavePermissionFromAcWebApiUserSecurityAs_IntoUserAuth(this._userId);
+            AccessRightHelper accessRightHelper = new AccessRightHelper();
+            accessRightHelper.SavePermissionFromAcWebApiUserSecurityAs_IntoUserAuth(this._userId);
         }
 
 
@@ -178,7 +179,7 @@ SELECT objsec.*,usrsec.IsAllow FROM [AcPOSApiObjectSecurityAs] objsec
                 return;
             }
 
-            using (var db = ServiceStack.OrmLite.OrmLiteConnectionFactoryExtensions.Open(ServiceStack.AppHostExtensions.GetContainer(ServiceStack.HostContext.AppHost).Resolve<ServiceStack.Data.IDbConnectionFactory>()))
+            using (var db = ServiceStack.HostContext.AppHost.GetContainer().Resolve<ServiceStack.Data.IDbConnectionFactory>().Open())
             {
                 db.UpdateOnly<ServiceStack.Auth.UserAuth>(
                     new Dictionary<string, object> { { "Permissions", string.Empty } },

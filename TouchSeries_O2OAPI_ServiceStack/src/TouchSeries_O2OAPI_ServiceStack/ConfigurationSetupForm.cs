@@ -94,17 +94,9 @@ namespace TouchSeries_O2OAPI_ServiceStack
                 FileVersionInfo fileVersionInfo = FileVersionInfo.GetVersionInfo ( assembly.Location );
                 string currentApplicationVersion = fileVersionInfo.FileVersion;
 
-                string customerName_text = "{0}";
-                customerName_text = string.Format ( 
-                    customerName_text , 
-                    CustomerName );
-                _form.tb_CustomerName.Text = customerName_text;
+                _form.tb_CustomerName.Text = CustomerName;
 
-                string solutionProvider_text = "{0}";
-                solutionProvider_text = string.Format ( 
-                    solutionProvider_text , 
-                    SolutionProviderCompanyName );
-                _form.tb_SolutionProvider.Text = solutionProvider_text;
+                _form.tb_SolutionProvider.Text = SolutionProviderCompanyName;
 
                 // connection string
                 try
@@ -113,9 +105,8 @@ namespace TouchSeries_O2OAPI_ServiceStack
                     // Passing the stored string through SqlConnectionStringBuilder makes a
                     // malformed string throw here, where it is caught and reported instead of
                     // being shown.
-                    SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder ( web_ConnectionString );
-                    string connStr = sb.ConnectionString;
-                    _form.tb_ConnectionString.Text = connStr;
+                    SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder ( web_ConnectionString );
+                    _form.tb_ConnectionString.Text = builder.ConnectionString;
                     }
                 catch ( Exception ex )
                     {
@@ -137,19 +128,18 @@ namespace TouchSeries_O2OAPI_ServiceStack
                 string MySelfHostIPAddress_Init = ConfigurationManager.AppSettings [ "MySelfHostIPAddress_Init" ].ToString ( );
                 string portNumberString = string.Empty;
 
-                string input = MySelfHostIPAddress_Init;
                 string pattern = @":([0-9]+)/";
-                Match match = Regex.Match ( input , pattern );
+                Match match = Regex.Match ( MySelfHostIPAddress_Init , pattern );
                 // Match.Groups always holds at least group 0, so this check never fails; a failed
                 // match is caught by the capture count below, which is then zero and the port
                 // stays empty.
                 if ( match.Groups.Count > 0 )
                     {
-                    CaptureCollection cc = match.Groups [ 1 ].Captures;
+                    CaptureCollection captures = match.Groups [ 1 ].Captures;
 
-                    if ( cc.Count > 0 )
+                    if ( captures.Count > 0 )
                         {
-                        portNumberString = cc [ 0 ].Value.ToString ( );
+                        portNumberString = captures [ 0 ].Value;
                         }
                     }
 

@@ -32,11 +32,11 @@ namespace TouchSeries_O2OAPI_ServiceStack.UserControl
         {
             // First() throws if no control with this name exists anywhere under the user control,
             // since the search is recursive.
-            Control c = this.Controls.Find(controlName, true).First();
+            Control control = this.Controls.Find(controlName, true).First();
             // GetItemByControl returns null for a control not hosted in layoutControl1, so the
             // next line would then throw.
-            DevExpress.XtraLayout.LayoutControlItem LCI = layoutControl1.GetItemByControl(c);
-            LCI.Visibility = DevExpress.XtraLayout.Utils.LayoutVisibility.Never;
+            DevExpress.XtraLayout.LayoutControlItem layoutItem = layoutControl1.GetItemByControl(control);
+            layoutItem.Visibility = DevExpress.XtraLayout.Utils.LayoutVisibility.Never;
         }
 
         public void SetTextBoxText()
@@ -47,30 +47,21 @@ namespace TouchSeries_O2OAPI_ServiceStack.UserControl
             // and stops the whole method.
             string CustomerName = System.Configuration.ConfigurationManager.AppSettings["CustomerName"].ToString();
 
-            string textTemplate = @"{0}";
-            string newText = string.Format(textTemplate, CustomerName);
-            tb_CustomerName.Text = newText;
+            tb_CustomerName.Text = CustomerName;
 
-            textTemplate = @"{0}";
-            newText = string.Format(textTemplate, SolutionProviderCompanyName);
-            tb_SolutionProvider.Text = newText;
+            tb_SolutionProvider.Text = SolutionProviderCompanyName;
             //2. DatabaseName and ConnectionString
             try
             {
                 // Missing TouchO2O entry, or a string SqlConnectionStringBuilder cannot parse,
                 // lands in the catch below, so the remaining fields are still filled.
-                string thestring = ConfigurationManager.ConnectionStrings[ "TouchO2O" ].ConnectionString;
-                SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder( thestring );
-                string database = builder.InitialCatalog;
-                
-                textTemplate = @"{0}";
-                newText = String.Format( textTemplate, database );
-                tb_DatabaseName.Text = newText;
+                string configConnectionString = ConfigurationManager.ConnectionStrings[ "TouchO2O" ].ConnectionString;
+                SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder( configConnectionString );
+                tb_DatabaseName.Text = builder.InitialCatalog;
                 
                 // This is the builder's normalized form of the string, which can differ in key
                 // order and spelling from the raw config value.
-                string connectionString = builder.ConnectionString;
-                tb_ConnectionString.Text = connectionString;
+                tb_ConnectionString.Text = builder.ConnectionString;
             }
             catch (System.Exception ex)
             {
@@ -78,18 +69,12 @@ namespace TouchSeries_O2OAPI_ServiceStack.UserControl
             }
             
             //3. Folder Path
-            textTemplate = @"{0}";
             // ApplicationBase is the folder the AppDomain loads from, normally the folder of the
             // running executable.
-            string folderPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
-            newText = string.Format(textTemplate, folderPath);
-            tb_AppDic.Text = newText;
+            tb_AppDic.Text = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
 
             //4. Web API URL
-            string s = System.Configuration.ConfigurationManager.AppSettings[APPSETTING_MYSELFHOST_IPADDRESS_LOCALHOST].ToString() ;
-            textTemplate = @"{0}";
-            newText = string.Format(textTemplate, s );
-            tb_WebApiUrl.Text = newText;
+            tb_WebApiUrl.Text = System.Configuration.ConfigurationManager.AppSettings[APPSETTING_MYSELFHOST_IPADDRESS_LOCALHOST].ToString() ;
         }
 
 
