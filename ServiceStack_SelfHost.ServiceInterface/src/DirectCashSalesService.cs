@@ -189,7 +189,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
                 var isRequestOrderComplete_Payment = fnbOrderRequest.OrderMaster.Status == "C";
                 if (isRequestOrderComplete_Payment) // not check amount if 'O'
                 {
-                    bool valid_2 = ValidateOrderAmountAgainstPayment(fnbOrderRequest, documentNo, includeCurrentRequestPayment: true);
+                    bool isPaymentValid = ValidateOrderAmountAgainstPayment(fnbOrderRequest, documentNo, includeCurrentRequestPayment: true);
                 }
 
 
@@ -365,7 +365,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
             var WebAPITerminalNo = fnbOrderRequest.OrderMaster.TerminalNo;
             var terminalNo = string.IsNullOrWhiteSpace(WebAPITerminalNo) ? posHelper.GetWebAPITerminalNo() : WebAPITerminalNo;
             var docType = string.Empty;
-            docType = isPaid ? "WBA" : "WAH";
+            docType = isPaid ? DocumentNoHelper.WEBAPI_CASHSALES_DOCUMENTTYPE : DocumentNoHelper.WEBAPI_HOLDCASHSALES_DOCUMENTTYPE;
             if (string.IsNullOrEmpty(newDocumentNo))
             {
                 var docno = posHelper.GetLastDocNo(terminalNo, docType);
@@ -762,7 +762,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
             param.RecNo = recNo.ToString();
 
 
-            var priceDiscountCalulator = new AcCSDItemDetailPriceCalculator(Db,
+            var priceDiscountCalculator = new AcCSDItemDetailPriceCalculator(Db,
                                                                 orderDetailItem.Price,
                                                                 orderDetailItem.TotalDiscountBeforeTax,
                                                                 orderDetailItem.Quantity,
@@ -771,16 +771,16 @@ namespace ServiceStack_SelfHost.ServiceInterface
             param.TableNo = orderMaster.TableNo;
             param.Description = orderDetailItem.Description;
             param.Price = orderDetailItem.Price;//ok                                                                                 
-            param.PriceWithTax = priceDiscountCalulator.PriceWithTax;
-            param.TotalPriceWithoutTax = priceDiscountCalulator.itemTotalWithoutDiscount;
+            param.PriceWithTax = priceDiscountCalculator.PriceWithTax;
+            param.TotalPriceWithoutTax = priceDiscountCalculator.itemTotalWithoutDiscount;
 
-            param.ItemTotal = priceDiscountCalulator.ItemTotal;
-            param.ItemTotalWithTax = priceDiscountCalulator.ItemTotalWithTax;
-            param.Discount = priceDiscountCalulator.Discount;
-            param.TotalDiscountBeforeTax = priceDiscountCalulator.TotalDiscountBeforeTax;
-            param.TotalDiscountAfterTax = priceDiscountCalulator.TotalDiscountAfterTax;
-            param.TaxAmount = priceDiscountCalulator.TaxAmount;
-            param.Quantity = priceDiscountCalulator.Quantity;  //ok
+            param.ItemTotal = priceDiscountCalculator.ItemTotal;
+            param.ItemTotalWithTax = priceDiscountCalculator.ItemTotalWithTax;
+            param.Discount = priceDiscountCalculator.Discount;
+            param.TotalDiscountBeforeTax = priceDiscountCalculator.TotalDiscountBeforeTax;
+            param.TotalDiscountAfterTax = priceDiscountCalculator.TotalDiscountAfterTax;
+            param.TaxAmount = priceDiscountCalculator.TaxAmount;
+            param.Quantity = priceDiscountCalculator.Quantity;  //ok
             param.TaxCode = productTaxCode; //ok
             param.CreateDate = orderMaster.OrderDateTime; //ok
             param.IsModifier = "N";
@@ -790,8 +790,8 @@ namespace ServiceStack_SelfHost.ServiceInterface
 
             var posIdentifier = string.IsNullOrWhiteSpace(orderMaster.VendorChannel) ? "eMenu" : orderMaster.VendorChannel;
             param.AcDocumentChannelID = orderMaster.VendorChannel;
-            var fnbDetailServiceTypeAdaptet = new FNBServiceTypeAdapter();
-            param.Type = fnbDetailServiceTypeAdaptet.GetServiceTypeString(orderDetailItem.FNBServiceType); //ok
+            var serviceTypeAdapter = new FNBServiceTypeAdapter();
+            param.Type = serviceTypeAdapter.GetServiceTypeString(orderDetailItem.FNBServiceType); //ok
 
             orderRepo.CreateNewAcCSDRecord(param);
         }
@@ -895,23 +895,23 @@ namespace ServiceStack_SelfHost.ServiceInterface
                     productTaxCode = GetProductTaxCode(acItemModifier.Barcode);
                 }
 
-                var priceDiscountCalulator = new AcCSDItemDetailPriceCalculator(Db,
+                var priceDiscountCalculator = new AcCSDItemDetailPriceCalculator(Db,
                                                                 acItemModifier.Price,
                                                                 acItemModifier.TotalDiscountAfterTax,
                                                                 acItemModifier.Quantity,
                                                                 productTaxCode);
 
                 param.Price = acItemModifier.Price;
-                param.PriceWithTax = priceDiscountCalulator.PriceWithTax;
-                param.TotalPriceWithoutTax = priceDiscountCalulator.itemTotalWithoutDiscount;
+                param.PriceWithTax = priceDiscountCalculator.PriceWithTax;
+                param.TotalPriceWithoutTax = priceDiscountCalculator.itemTotalWithoutDiscount;
 
-                param.ItemTotal = priceDiscountCalulator.ItemTotal;
-                param.ItemTotalWithTax = priceDiscountCalulator.ItemTotalWithTax;
-                param.Discount = priceDiscountCalulator.Discount;
-                param.TotalDiscountBeforeTax = priceDiscountCalulator.TotalDiscountBeforeTax;
-                param.TotalDiscountAfterTax = priceDiscountCalulator.TotalDiscountAfterTax;
-                param.TaxAmount = priceDiscountCalulator.TaxAmount;
-                param.Quantity = isStockModifier ? priceDiscountCalulator.Quantity : 0;  //ok
+                param.ItemTotal = priceDiscountCalculator.ItemTotal;
+                param.ItemTotalWithTax = priceDiscountCalculator.ItemTotalWithTax;
+                param.Discount = priceDiscountCalculator.Discount;
+                param.TotalDiscountBeforeTax = priceDiscountCalculator.TotalDiscountBeforeTax;
+                param.TotalDiscountAfterTax = priceDiscountCalculator.TotalDiscountAfterTax;
+                param.TaxAmount = priceDiscountCalculator.TaxAmount;
+                param.Quantity = isStockModifier ? priceDiscountCalculator.Quantity : 0;  //ok
                 param.TaxCode = productTaxCode; //ok
 
                 param.CreateDate = orderMaster.OrderDateTime; //ok
@@ -927,8 +927,8 @@ namespace ServiceStack_SelfHost.ServiceInterface
                 param.IsEnableServiceCharge = stockDetail?.IsEnableServiceCharge ?? "N";
                 var posIdentifier = string.IsNullOrWhiteSpace(orderMaster.VendorChannel) ? "eMenu" : orderMaster.VendorChannel;
                 param.AcDocumentChannelID = orderMaster.VendorChannel;
-                var fnbDetailServiceTypeAdaptet = new FNBServiceTypeAdapter();
-                param.Type = fnbDetailServiceTypeAdaptet.GetServiceTypeString(orderDetailItem.FNBServiceType); //ok
+                var serviceTypeAdapter = new FNBServiceTypeAdapter();
+                param.Type = serviceTypeAdapter.GetServiceTypeString(orderDetailItem.FNBServiceType); //ok
 
 
 

@@ -444,8 +444,8 @@ namespace ServiceStack_SelfHost.ServiceInterface.Adapter
 
    detail.BarCode = barcode;
    // The prefix marks the modifier kind: " *" for a stock modifier, " **" for text only.
-   string star = isAcModifier ? " *" + Name : " **" + Name;
-   detail.Description = star;
+   string modifierDescription = isAcModifier ? " *" + Name : " **" + Name;
+   detail.Description = modifierDescription;
    detail.Qty = 0;
    detail.PriceWGST = Price;
    detail.ItemAmount = Quantity;
@@ -529,8 +529,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Adapter
    ROCreateCashSaleDetail detail = new ROCreateCashSaleDetail();
    detail.ItemNo = length;
    detail.PositionNo = length;
-   string CreateBy = "SOLVADEX";
-   detail.CreateBy = CreateBy;
+   detail.CreateBy = ORDER_CREATEBY;
    SqlDateTime CreateDate = (SqlDateTime)DateTime.Now.Date;
    detail.CreateDate = CreateDate;
    detail.BarCode = barcode;
