@@ -188,8 +188,8 @@ namespace ServiceStack_SelfHost.ServiceInterface
         {
             if (createCashSaleM.createCashSaleMRequestBody == null)
             {
-                string efx = "Request is Null. CreateCashSaleMRequestBody is null. Check request json body is format of {\"createCashSaleMRequestBody\": {...}}";
-                throw new ArgumentNullException(efx);
+                string errorMessage = "Request is Null. CreateCashSaleMRequestBody is null. Check request json body is format of {\"createCashSaleMRequestBody\": {...}}";
+                throw new ArgumentNullException(errorMessage);
             }
 
             CreateCashSaleMRequestBody request = createCashSaleM.createCashSaleMRequestBody; //readability

@@ -771,7 +771,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
                 }
                 catch (Exception exServer)
                 {
-                    var strErrorPesan2 = exServer.Message;
+                    var logUpdateError = exServer.Message;
                 }
 
             }
@@ -875,7 +875,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
                     }
                     catch (Exception exServer)
                     {
-                        var strErrorPesan2 = exServer.Message;
+                        var logUpdateError = exServer.Message;
                     }
 
                 }

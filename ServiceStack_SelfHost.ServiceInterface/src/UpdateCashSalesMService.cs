@@ -35,10 +35,10 @@ namespace ServiceStack_SelfHost.ServiceInterface
             try
             {
                 ROUpdateCashSalesStatusBody UpdateCashSalesStatusBody = updateCashSaleM.UpdateCashSalesStatusBody;
-                string v1 = UpdateCashSalesStatusBody.OrderStatus;
+                string orderStatus = UpdateCashSalesStatusBody.OrderStatus;
                 // The status is normalised to title case before it is stored.
-                string v1titleCase = OrderStatusHelper.GetInstance().GetOrderStatusTitleCase(v1);
-                UpdateCashSalesStatusBody.OrderStatus = v1titleCase;
+                string orderStatusTitleCase = OrderStatusHelper.GetInstance().GetOrderStatusTitleCase(orderStatus);
+                UpdateCashSalesStatusBody.OrderStatus = orderStatusTitleCase;
                 success = rp.UpdateCashSalesMByCashSaleDetail(UpdateCashSalesStatusBody);
                 if(success)
                 {

@@ -371,18 +371,18 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
             if (csdCountUnprinted < 1)
                 return;
 
-            var acMultiPrintors = _db.Select<AcMultiPrintFor>().ToArray();
-            if (acMultiPrintors.Length < 1)
+            var acMultiPrintFors = _db.Select<AcMultiPrintFor>().ToArray();
+            if (acMultiPrintFors.Length < 1)
             {
                 DataTable dt = GetHoldSalesDataTable(documentNo);
                 PrintReport(dt, "HoldSales.mrt", string.Empty);
             }
             else
             {
-                bool isPrintForHoldSales = acMultiPrintors.Where((print) => print.PrintFor == "HoldSales").Count() > 0;
+                bool isPrintForHoldSales = acMultiPrintFors.Where((print) => print.PrintFor == "HoldSales").Count() > 0;
                 if (isPrintForHoldSales)
                 {
-                    var multiPrinterCode = acMultiPrintors.First((print) => print.PrintFor == "HoldSales").MultiPrinterCode;
+                    var multiPrinterCode = acMultiPrintFors.First((print) => print.PrintFor == "HoldSales").MultiPrinterCode;
                     string[] printerNames = _db.Select<AcMultiPrinter>(mp => mp.Code.ToString() == multiPrinterCode).First().PrinterName.Split(',');
                     foreach (string printer in printerNames)
                     {
@@ -422,11 +422,11 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
 
             try
             {
-                var acMultiPrintors = _db.Select<AcMultiPrintFor>().ToArray();
-                bool isPrintForHoldKitchen = acMultiPrintors.Where((mp) => mp.PrintFor == "HoldKitchen").Count() > 0;
+                var acMultiPrintFors = _db.Select<AcMultiPrintFor>().ToArray();
+                bool isPrintForHoldKitchen = acMultiPrintFors.Where((mp) => mp.PrintFor == "HoldKitchen").Count() > 0;
                 if (isPrintForHoldKitchen)
                 {
-                    var multiPrinterCode = acMultiPrintors.First((mp) => mp.PrintFor == "HoldKitchen").MultiPrinterCode;
+                    var multiPrinterCode = acMultiPrintFors.First((mp) => mp.PrintFor == "HoldKitchen").MultiPrinterCode;
                     var multiPrinter = _db.Select<AcMultiPrinter>(mp => mp.Code.ToString() == multiPrinterCode)
                             .First();
                     

@@ -19,7 +19,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
 
             if (paymentID != null && paymentID != 0)
             {
-                int internalPaymentID = (int)(paymentID.HasValue ? paymentID.Value : 0);
+                int internalPaymentID = paymentID.HasValue ? paymentID.Value : 0;
                 paymentType = GetPaymentTypeIDByInteger(internalPaymentID);
 
                 /*I am using isDefined instead of HasValue because enum object is never nullable, if value of integer is invalid, the result

@@ -209,12 +209,12 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
 
                 foreach (var prop in this.GetType().GetProperties())
                 {
-                    var sqlParamter = new System.Data.SqlClient.SqlParameter();
-                    sqlParamter.ParameterName = "@" + prop.Name;
+                    var sqlParameter = new System.Data.SqlClient.SqlParameter();
+                    sqlParameter.ParameterName = "@" + prop.Name;
                     // A null value is sent as a database null, so the parameter is still supplied.
-                    sqlParamter.Value = prop.GetValue(this) ?? DBNull.Value;
+                    sqlParameter.Value = prop.GetValue(this) ?? DBNull.Value;
 
-                    paramList.Add(sqlParamter);
+                    paramList.Add(sqlParameter);
                 }
 
                 return paramList.ToArray();
@@ -306,11 +306,11 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
                     {
                         prop.SetValue(this, string.Empty);
                     }
-                    var sqlParamter = new SqlParameter();
-                    sqlParamter.ParameterName = "@" + prop.Name;
-                    sqlParamter.Value = prop.GetValue(this);
+                    var sqlParameter = new SqlParameter();
+                    sqlParameter.ParameterName = "@" + prop.Name;
+                    sqlParameter.Value = prop.GetValue(this);
 
-                    paramList.Add(sqlParamter);
+                    paramList.Add(sqlParameter);
                 }
 
                 return paramList.ToArray();
