@@ -320,7 +320,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
                 SysSetting acSysSetting = sysSettingRepo.GetFirstSysSetting();
                 // Only the exact value "Y" enables the sound; anything else, including "y",
                 // disables it.
-                bool isNotificationEnabled = (acSysSetting.SolvaDexOrderIsEnableSoundNotification == "Y") ? true : false;
+                bool isNotificationEnabled = acSysSetting.SolvaDexOrderIsEnableSoundNotification == "Y";
                 if (isNotificationEnabled)
                 {
                     string notificationFilePath = acSysSetting.SolvaDexOrderSoundNotificationFilePath;

@@ -325,7 +325,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
                 dbTrans.Commit();
 
                 // Notify POS to see new item
-                NotifyPOSForNewSolvaDexOrder(updateDocHeader.MG_Increment_ID);
+                NotifyPOSForNewMagentoOrder(updateDocHeader.MG_Increment_ID);
 
                 // When Service Type is Ship to Store
                 // then play notification and send to printer
@@ -333,10 +333,10 @@ namespace ServiceStack_SelfHost.ServiceInterface
                 if (docHeader.MG_Ext_O2O_Type?.ToUpper() == "S2S")
                 {
                     // Play Notification Sound
-                    PlaySolvaDexNotificationSound(updateDocHeader.MG_Increment_ID);
+                    PlayMagentoNotificationSound(updateDocHeader.MG_Increment_ID);
 
                     // Print SolvaDex Order
-                    PrintSolvaDexOrder(updateDocHeader.MG_Increment_ID);
+                    PrintMagentoOrder(updateDocHeader.MG_Increment_ID);
                 }
 
             }
@@ -687,7 +687,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
                     dbTrans.Commit();
 
                     // Notify POS to see new item
-                    NotifyPOSForNewSolvaDexOrder(updateDocHeader.MG_Increment_ID);
+                    NotifyPOSForNewMagentoOrder(updateDocHeader.MG_Increment_ID);
 
                     // When Service Type is Ship to Store
                     // then play notification and send to printer
@@ -695,10 +695,10 @@ namespace ServiceStack_SelfHost.ServiceInterface
                     if (docHeader.MG_Ext_O2O_Type?.ToUpper() == "S2S")
                     {
                         // Play Notification Sound
-                        PlaySolvaDexNotificationSound(updateDocHeader.MG_Increment_ID);
+                        PlayMagentoNotificationSound(updateDocHeader.MG_Increment_ID);
 
                         // Print SolvaDex Order
-                        PrintSolvaDexOrder(updateDocHeader.MG_Increment_ID);
+                        PrintMagentoOrder(updateDocHeader.MG_Increment_ID);
                     }
 
                 }
@@ -732,7 +732,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
             }
         }
 
-        private void PlaySolvaDexNotificationSound(string paramMG_Increment_ID)
+        private void PlayMagentoNotificationSound(string paramMG_Increment_ID)
         {
             var sysSettingRepo = new SysSettingRepo(Db);
             try
@@ -777,7 +777,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
             }
         }
 
-        private void NotifyPOSForNewSolvaDexOrder(string paramMG_Increment_ID)
+        private void NotifyPOSForNewMagentoOrder(string paramMG_Increment_ID)
         {
             var appSettings = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings;
 
@@ -804,7 +804,7 @@ namespace ServiceStack_SelfHost.ServiceInterface
             }
         }
 
-        private void PrintSolvaDexOrder(string paramMG_Increment_ID)
+        private void PrintMagentoOrder(string paramMG_Increment_ID)
         {
             var appSettings = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings;
             string paramPOSDirectory = appSettings.Settings["POSDirectory"].Value;

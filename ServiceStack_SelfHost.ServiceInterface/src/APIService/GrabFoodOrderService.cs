@@ -61,17 +61,17 @@ namespace ServiceStack_SelfHost.ServiceInterface.APIService
         /// Notify POS by writing to the notification trigger file, if it exists, so the POS
         /// can process the grab order immediately instead of waiting until the schedule interval time
         /// </summary>
-        private void NotifyPOSForNewGrabFoodOrder(string paramMG_Increment_ID)
+        private void NotifyPOSForNewGrabFoodOrder(string orderMId)
         {
-            System.Configuration.Configuration rootWebConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
-            var posRootDirectory = rootWebConfig.AppSettings.Settings["POSDirectory"].Value;
+            System.Configuration.Configuration exeConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
+            var posRootDirectory = exeConfig.AppSettings.Settings["POSDirectory"].Value;
 
             var notificationFilePath = $"{posRootDirectory}OnlineOrderNotification\\GrabFoodOrder.mo";
             if (File.Exists(notificationFilePath))
             {
                 try
                 {
-                    File.WriteAllText(notificationFilePath, $"Order Number: {paramMG_Increment_ID}. Date: {DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")}");
+                    File.WriteAllText(notificationFilePath, $"Order Number: {orderMId}. Date: {DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")}");
                 }
                 catch (Exception ex)
                 {
@@ -83,14 +83,14 @@ namespace ServiceStack_SelfHost.ServiceInterface.APIService
         /// <summary>
         /// Play the notification sound for a new GrabFood order when it is enabled in the system setting
         /// </summary>
-        private void PlayGrabFoodNotificationSound(string paramMG_Increment_ID)
+        private void PlayGrabFoodNotificationSound(string orderMId)
         {
             var sysSettingRepo = new SysSettingRepo(Db);
             try
             {
                 
                 var sysSetting = sysSettingRepo.GetFirstSysSetting();
-                var grabFoodOrderIsEnableSoundNotification = (sysSetting.GrabFoodOrderIsEnableSoundNotification == "Y") ? true : false;
+                var grabFoodOrderIsEnableSoundNotification = sysSetting.GrabFoodOrderIsEnableSoundNotification == "Y";
                 if (grabFoodOrderIsEnableSoundNotification)
                 {
                     var grabFoodOrderSoundNotificationFilePath = sysSetting.GrabFoodOrderSoundNotificationFilePath;

@@ -47,17 +47,17 @@ namespace ServiceStack_SelfHost.ServiceInterface.APIService
         /// Notify POS by writing to the notification trigger file, if it exists, so the POS
         /// can process the GrabMart order immediately instead of waiting until the schedule interval time
         /// </summary>
-        private void NotifyPOSForNewGrabMartOrder(string paramMG_Increment_ID)
+        private void NotifyPOSForNewGrabMartOrder(string orderMId)
         {
-            System.Configuration.Configuration rootWebConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
-            var posRootDirectory = rootWebConfig.AppSettings.Settings["POSDirectory"].Value;
+            System.Configuration.Configuration exeConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
+            var posRootDirectory = exeConfig.AppSettings.Settings["POSDirectory"].Value;
 
             var notificationFilePath = $"{posRootDirectory}OnlineOrderNotification\\GrabMartOrder.mo";
             if (File.Exists(notificationFilePath))
             {
                 try
                 {
-                    File.WriteAllText(notificationFilePath, $"Order Number: {paramMG_Increment_ID}. Date: {DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")}");
+                    File.WriteAllText(notificationFilePath, $"Order Number: {orderMId}. Date: {DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")}");
                 }
                 catch (Exception ex)
                 {
@@ -69,14 +69,14 @@ namespace ServiceStack_SelfHost.ServiceInterface.APIService
         /// <summary>
         /// Play the notification sound for a new GrabMart order when it is enabled in the system setting
         /// </summary>
-        private void PlayGrabMartNotificationSound(string paramMG_Increment_ID)
+        private void PlayGrabMartNotificationSound(string orderMId)
         {
             var sysSettingRepo = new SysSettingRepo(Db);
             try
             {
                 
                 var sysSetting = sysSettingRepo.GetFirstSysSetting();
-                var grabMartOrderIsEnableSoundNotification = (sysSetting.GrabMartOrderIsEnableSoundNotification == "Y") ? true : false;
+                var grabMartOrderIsEnableSoundNotification = sysSetting.GrabMartOrderIsEnableSoundNotification == "Y";
                 if (grabMartOrderIsEnableSoundNotification)
                 {
                     var grabMartOrderSoundNotificationFilePath = sysSetting.GrabMartOrderSoundNotificationFilePath;

@@ -25,7 +25,7 @@ namespace ServiceStack_SelfHost.ServiceInterface.Repository
             var cashSaleMasterRepo = new AcCSMRepo(this._DbContext);
             AcCSM acCsmRecord = cashSaleMasterRepo.GetRecordByDocumentNoOrReceipt(documentNo);
 
-            return acCsmRecord != null ? true : false;
+            return acCsmRecord != null;
         }
 
         public void CreateNewAcCSMRecord(CreateNewAcCSMRecordParam param)
