@@ -67,9 +67,8 @@ namespace ServiceStack_SelfHost.ServiceInterface.Helper
             string sDocLastNumber = sysdocno.LastNumber.ToString();
             string sDocGroup = sysdocno.DocumentGroup.ToString();
             string sReturnDocNo = sDocGroup + sDocLastNumber;
-            string doc = sReturnDocNo.ToString();
 
-            return doc;
+            return sReturnDocNo;
         }
         
         /// <summary>
